@@ -38,6 +38,99 @@ CREATE TABLE DranoTo (
 );
 
 -- Tablas de DranoTo.
+CREATE TABLE DranoToLog (
+    Id INT UNSIGNED NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    IdDranoTo INT UNSIGNED NOT NULL,
+    CveStatus CHAR(1) NOT NULL,
+    Observaciones VARCHAR(500) NULL,
+    Usuario INT UNSIGNED NOT NULL,
+    Fecha DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+CREATE TABLE DranoToContrarecibos (
+    Id INT UNSIGNED NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    IdPolitica INT UNSIGNED NOT NULL,
+    Fecha DATE NOT NULL,
+    FechaPago DATE NOT NULL,
+    Observaciones VARCHAR(500) NULL,
+    CveStatus CHAR(1) NOT NULL,
+    Usuario INT UNSIGNED NOT NULL
+);
+
+-- Registro del cliente de un crédito: una solicitud (o referencia de pago) es un solo registro.
+CREATE TABLE DranoToClientes (
+    Id INT UNSIGNED NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    IdCliente INT UNSIGNED NULL,
+    IdVenta INT UNSIGNED NULL,
+    IdComprobante INT UNSIGNED NULL,
+    Solicitud VARCHAR(30) NOT NULL UNIQUE,
+    Nombre VARCHAR(150) NULL,
+    CveRecargo CHAR(1) NOT NULL,
+    CveComision CHAR(1) NOT NULL,
+    CveTipo CHAR(1) NOT NULL,
+    EstadoWeb INT NULL,
+    Usuario INT UNSIGNED NOT NULL
+);
+
+CREATE TABLE DranoToCesiones (
+    Id INT UNSIGNED NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    FechaCompra DATE NOT NULL,
+    FechaProgramada DATE NOT NULL,
+    FechaPago DATE NOT NULL,
+    Operacion VARCHAR(30) NULL,
+    CveStatus CHAR(1) NOT NULL,
+    Usuario INT UNSIGNED NOT NULL
+);
+
+CREATE TABLE DranoToCesionesDeta (
+    Id INT UNSIGNED NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    IdCesion INT UNSIGNED NOT NULL,
+    IdOperacion VARCHAR(30) NULL,
+    IdSucursal VARCHAR(30) NULL,
+    IdCliente INT UNSIGNED NULL,
+    CvePromocion VARCHAR(30) NULL,
+    Factura VARCHAR(30) NULL,
+    PctIvaCapital DECIMAL(7,4) NOT NULL,
+    PctIvaIntereses DECIMAL(7,4) NOT NULL,
+    ImpCedido DECIMAL(14,2) NOT NULL,
+    IvaDiferido DECIMAL(14,2) NOT NULL,
+    ImpDescuento DECIMAL(14,2) NOT NULL,
+    ImpPagoTienda DECIMAL(14,2) NOT NULL,
+    ImpReserva DECIMAL(14,2) NOT NULL,
+    ImpPagado DECIMAL(14,2) NOT NULL,
+    ImpIntereses DECIMAL(14,2) NOT NULL,
+    CvePrimerCredito CHAR(1) NOT NULL,
+    CveStatus CHAR(1) NOT NULL,
+    Usuario INT UNSIGNED NOT NULL
+);
+
+-- Pagos de los créditos. CveOrigen: D detalle de cesión, S saldo a favor.
+-- CveStatusCredito guarda el status que tenía el crédito cuando el pago lo liquidó.
+CREATE TABLE DranoToPagos (
+    Id INT UNSIGNED NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    IdDranoTo INT UNSIGNED NOT NULL,
+    CveOrigen CHAR(1) NOT NULL,
+    IdOrigen INT UNSIGNED NOT NULL,
+    Fecha DATE NOT NULL,
+    Importe DECIMAL(14,2) NOT NULL,
+    CveStatus CHAR(1) NOT NULL DEFAULT 'A',
+    CveStatusCredito CHAR(1) NULL,
+    Usuario INT UNSIGNED NOT NULL
+);
+
+-- Saldos a favor. CveOrigen: C crédito. Status: P pendiente, D disponible, C cancelado.
+CREATE TABLE DranoToSaldosAFavor (
+    Id INT UNSIGNED NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    CveOrigen CHAR(1) NOT NULL,
+    IdOrigen INT UNSIGNED NOT NULL,
+    Fecha DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    Importe DECIMAL(14,2) NOT NULL,
+    Saldo DECIMAL(14,2) NOT NULL,
+    Observaciones VARCHAR(500) NULL,
+    CveStatus CHAR(1) NOT NULL,
+    Usuario INT UNSIGNED NOT NULL
+);
+
 CREATE TABLE DranoToAlmacenes (
     Id INT UNSIGNED NOT NULL AUTO_INCREMENT PRIMARY KEY,
     Nombre VARCHAR(100) NOT NULL,
@@ -94,6 +187,150 @@ END//
 
 CREATE PROCEDURE Personal_ObtenerPorId(IN P_Id INT UNSIGNED)
 SELECT * FROM Personal WHERE Id = P_Id//
+
+CREATE PROCEDURE Comprobantes_Cancelado(IN P_Serie VARCHAR(10), IN P_Folio INT UNSIGNED)
+SELECT EXISTS (SELECT 1 FROM Comprobantes WHERE Serie = P_Serie AND Folio = P_Folio AND CveStatus = 'C')//
+
+-- Créditos.
+CREATE PROCEDURE DranoTo_ObtenerPorId(IN P_Id INT UNSIGNED)
+SELECT * FROM DranoTo WHERE Id = P_Id//
+
+CREATE PROCEDURE DranoTo_ObtenerPorVenta(IN P_IdVenta INT UNSIGNED)
+SELECT * FROM DranoTo WHERE IdVenta = P_IdVenta//
+
+CREATE PROCEDURE DranoTo_ObtenerPorFactura(IN P_Serie VARCHAR(10), IN P_Folio INT UNSIGNED)
+SELECT * FROM DranoTo WHERE Serie = P_Serie AND Folio = P_Folio//
+
+-- P_CveArchivado 'N' deja fuera los créditos archivados; 'S' los incluye.
+CREATE PROCEDURE DranoTo_Obtener(IN P_IdSucursal INT UNSIGNED, IN P_IdPolitica INT UNSIGNED, IN P_CveArchivado CHAR(1), IN P_CveStatus VARCHAR(20), IN P_Pagina INT UNSIGNED, IN P_Registros INT UNSIGNED)
+BEGIN
+    DECLARE v_Desde BIGINT UNSIGNED DEFAULT (GREATEST(P_Pagina, 1) - 1) * P_Registros;
+    DECLARE v_Filas BIGINT UNSIGNED DEFAULT IF(P_Registros = 0, ~0, P_Registros);
+    SELECT * FROM DranoTo
+    WHERE (P_IdSucursal = 0 OR IdSucursal = P_IdSucursal)
+        AND (P_IdPolitica = 0 OR IdPolitica = P_IdPolitica)
+        AND (P_CveArchivado <> 'N' OR CveArchivado = 'N')
+        AND (P_CveStatus = '' OR FIND_IN_SET(CveStatus, P_CveStatus))
+    ORDER BY Id LIMIT v_Desde, v_Filas;
+END//
+
+CREATE PROCEDURE DranoTo_ObtenerPorContrarecibo(IN P_IdContrarecibo INT UNSIGNED)
+SELECT * FROM DranoTo WHERE IdContrarecibo = P_IdContrarecibo ORDER BY Id//
+
+CREATE PROCEDURE DranoTo_ObtenerLog(IN P_IdCredito INT UNSIGNED)
+SELECT * FROM DranoToLog WHERE IdDranoTo = P_IdCredito ORDER BY Id//
+
+-- Cambia el status del crédito y registra el cambio en su log.
+CREATE PROCEDURE DranoToRegistrarStatus(IN P_Id INT UNSIGNED, IN P_CveStatus CHAR(1), IN P_Observaciones VARCHAR(500), IN P_Usuario INT UNSIGNED)
+BEGIN
+    UPDATE DranoTo SET CveStatus = P_CveStatus, Usuario = P_Usuario WHERE Id = P_Id;
+    INSERT INTO DranoToLog (IdDranoTo, CveStatus, Observaciones, Usuario) VALUES (P_Id, P_CveStatus, P_Observaciones, P_Usuario);
+END//
+
+CREATE PROCEDURE DranoTo_CambiarEstatus(IN P_IdVenta INT UNSIGNED, IN P_CveStatus CHAR(1), IN P_Observaciones VARCHAR(500), IN P_Usuario INT UNSIGNED)
+BEGIN
+    DECLARE v_Id INT UNSIGNED DEFAULT (SELECT Id FROM DranoTo WHERE IdVenta = P_IdVenta);
+    CALL DranoToRequerir(v_Id IS NOT NULL, 'El crédito no existe');
+    CALL DranoToRegistrarStatus(v_Id, P_CveStatus, P_Observaciones, P_Usuario);
+END//
+
+CREATE PROCEDURE DranoTo_AsignarContrarecibo(IN P_Id INT UNSIGNED, IN P_IdContrarecibo INT UNSIGNED, IN P_Usuario INT UNSIGNED)
+BEGIN
+    CALL DranoToRequerir(EXISTS (SELECT 1 FROM DranoTo WHERE Id = P_Id), 'El crédito no existe');
+    CALL DranoToRequerir(EXISTS (SELECT 1 FROM DranoToContrarecibos WHERE Id = P_IdContrarecibo), 'El contrarecibo no existe');
+    UPDATE DranoTo SET IdContrarecibo = P_IdContrarecibo, CveDocumentoPagado = 'N' WHERE Id = P_Id;
+    CALL DranoToRegistrarStatus(P_Id, 'E', NULL, P_Usuario);
+END//
+
+CREATE PROCEDURE DranoTo_EliminarContrarecibo(IN P_Id INT UNSIGNED, IN P_Usuario INT UNSIGNED)
+BEGIN
+    CALL DranoToRequerir(EXISTS (SELECT 1 FROM DranoTo WHERE Id = P_Id), 'El crédito no existe');
+    UPDATE DranoTo SET IdContrarecibo = NULL, Usuario = P_Usuario WHERE Id = P_Id;
+END//
+
+-- Contrarecibos.
+CREATE PROCEDURE DranoToContrarecibo_ObtenerPorId(IN P_Id INT UNSIGNED)
+SELECT * FROM DranoToContrarecibos WHERE Id = P_Id//
+
+CREATE PROCEDURE DranoToContrarecibo_ObtenerPorVenta(IN P_IdVenta INT UNSIGNED)
+SELECT c.* FROM DranoToContrarecibos c JOIN DranoTo t ON t.IdContrarecibo = c.Id WHERE t.IdVenta = P_IdVenta//
+
+CREATE PROCEDURE DranoToContrarecibo_Obtener(IN P_IdPolitica INT UNSIGNED, IN P_FechaInicial DATETIME, IN P_FechaFinal DATETIME, IN P_CveStatus CHAR(1))
+SELECT * FROM DranoToContrarecibos
+WHERE (P_IdPolitica = 0 OR IdPolitica = P_IdPolitica) AND Fecha BETWEEN DATE(P_FechaInicial) AND DATE(P_FechaFinal) AND CveStatus = P_CveStatus
+ORDER BY Id//
+
+-- Contrarecibos con algún documento sin pagar.
+CREATE PROCEDURE DranoToContrarecibo_ObtenerPendientes(IN P_IdPolitica INT UNSIGNED, IN P_FechaInicial DATETIME, IN P_FechaFinal DATETIME)
+SELECT * FROM DranoToContrarecibos c
+WHERE (P_IdPolitica = 0 OR IdPolitica = P_IdPolitica) AND Fecha BETWEEN DATE(P_FechaInicial) AND DATE(P_FechaFinal)
+    AND EXISTS (SELECT 1 FROM DranoTo t WHERE t.IdContrarecibo = c.Id AND t.CveDocumentoPagado = 'N')
+ORDER BY Id//
+
+CREATE PROCEDURE DranoToContrarecibo_Guardar(INOUT P_Id INT UNSIGNED, IN P_IdPolitica INT UNSIGNED, IN P_Fecha DATETIME, IN P_FechaPago DATETIME, IN P_Observaciones VARCHAR(500), IN P_CveStatus CHAR(1), IN P_Usuario INT UNSIGNED)
+BEGIN
+    IF P_Id = 0 THEN
+        INSERT INTO DranoToContrarecibos (IdPolitica, Fecha, FechaPago, Observaciones, CveStatus, Usuario) VALUES (P_IdPolitica, P_Fecha, P_FechaPago, P_Observaciones, P_CveStatus, P_Usuario);
+        SET P_Id = LAST_INSERT_ID();
+    ELSE
+        UPDATE DranoToContrarecibos SET IdPolitica = P_IdPolitica, Fecha = P_Fecha, FechaPago = P_FechaPago, Observaciones = P_Observaciones, CveStatus = P_CveStatus, Usuario = P_Usuario WHERE Id = P_Id;
+    END IF;
+END//
+
+CREATE PROCEDURE DranoToContrarecibo_MarcarDocumentoPagado(IN P_IdVenta INT UNSIGNED)
+BEGIN
+    CALL DranoToRequerir(EXISTS (SELECT 1 FROM DranoTo WHERE IdVenta = P_IdVenta AND IdContrarecibo IS NOT NULL), 'El crédito no está en un contrarecibo');
+    UPDATE DranoTo SET CveDocumentoPagado = 'S' WHERE IdVenta = P_IdVenta;
+END//
+
+-- Clientes de los créditos.
+CREATE PROCEDURE DranoToClientes_ObtenerPorId(IN P_Id INT UNSIGNED)
+SELECT * FROM DranoToClientes WHERE Id = P_Id//
+
+CREATE PROCEDURE DranoToClientes_ObtenerPorCredito(IN P_Solicitud VARCHAR(30))
+SELECT * FROM DranoToClientes WHERE Solicitud = P_Solicitud//
+
+CREATE PROCEDURE DranoToClientes_Obtener(IN P_Solicitud VARCHAR(30), IN P_Nombre VARCHAR(150))
+SELECT * FROM DranoToClientes
+WHERE (IFNULL(P_Solicitud, '') IN ('', '0') OR Solicitud LIKE CONCAT('%', P_Solicitud, '%'))
+    AND (IFNULL(P_Nombre, '') IN ('', '0') OR Nombre LIKE CONCAT('%', P_Nombre, '%'))
+ORDER BY Id//
+
+CREATE PROCEDURE DranoToClientes_ObtenerVenta(IN P_IdSolicitud INT UNSIGNED)
+SELECT IdVenta FROM DranoToClientes WHERE Id = P_IdSolicitud//
+
+CREATE PROCEDURE DranoToClientesDacion_ObtenerPorVenta(IN P_IdVenta INT UNSIGNED)
+SELECT * FROM DranoToClientes WHERE IdVenta = P_IdVenta ORDER BY Id LIMIT 1//
+
+-- El prospecto es el IdCliente del registro del cliente.
+CREATE PROCEDURE DranoToClientes_ObtenerPorIdprospecto(IN P_Id INT UNSIGNED)
+SELECT * FROM DranoToClientes WHERE IdCliente = P_Id ORDER BY Id LIMIT 1//
+
+CREATE PROCEDURE DranoToClientes_ObtenerPorIdprospectohistorico(IN P_Id INT UNSIGNED)
+SELECT c.IdCliente, COUNT(*) AS Creditos, SUM(t.Pagado) AS Importe
+FROM DranoToClientes c JOIN DranoTo t ON t.IdVenta = c.IdVenta
+WHERE c.IdCliente = P_Id GROUP BY c.IdCliente//
+
+-- Con P_Id 0, una solicitud ya registrada se actualiza; los ids nulos conservan los que tenía.
+CREATE PROCEDURE DranoToClientes_Guardar(INOUT P_Id INT UNSIGNED, IN P_IdCliente INT UNSIGNED, IN P_IdVenta INT UNSIGNED, IN P_IdComprobante INT UNSIGNED,
+    IN P_Solicitud VARCHAR(30), IN P_Nombre VARCHAR(150), IN P_CveRecargo CHAR(1), IN P_CveComision CHAR(1), IN P_CveTipo CHAR(1), IN P_Usuario INT UNSIGNED)
+BEGIN
+    IF P_Id = 0 THEN
+        SET P_Id = IFNULL((SELECT Id FROM DranoToClientes WHERE Solicitud = P_Solicitud), 0);
+    END IF;
+    IF P_Id = 0 THEN
+        INSERT INTO DranoToClientes (IdCliente, IdVenta, IdComprobante, Solicitud, Nombre, CveRecargo, CveComision, CveTipo, Usuario)
+        VALUES (P_IdCliente, P_IdVenta, P_IdComprobante, P_Solicitud, P_Nombre, P_CveRecargo, P_CveComision, P_CveTipo, P_Usuario);
+        SET P_Id = LAST_INSERT_ID();
+    ELSE
+        UPDATE DranoToClientes SET IdCliente = IFNULL(P_IdCliente, IdCliente), IdVenta = IFNULL(P_IdVenta, IdVenta), IdComprobante = IFNULL(P_IdComprobante, IdComprobante),
+            Solicitud = P_Solicitud, Nombre = P_Nombre, CveRecargo = P_CveRecargo, CveComision = P_CveComision, CveTipo = P_CveTipo, Usuario = P_Usuario
+        WHERE Id = P_Id;
+    END IF;
+END//
+
+CREATE PROCEDURE DranoToClientes_GuardarEstatusweb(IN P_Id INT UNSIGNED, IN P_IdVenta INT UNSIGNED, IN P_estado INT)
+UPDATE DranoToClientes SET EstadoWeb = P_estado WHERE IdVenta = P_IdVenta//
 
 -- Archivo: almacenes.
 CREATE PROCEDURE DranoToAlmacenes_ObtenerPorId(IN P_Id INT UNSIGNED)
