@@ -56,11 +56,11 @@ namespace Evlatia.Entities
         public static StatusDranoToCesion Parse(string clave) => (StatusDranoToCesion)Claves.IndexOf(clave[0]);
     }
 
-    public enum StatusContrarecibo { Enviado }
+    public enum StatusContrarecibo { Enviado, Cancelado }
 
     public static class StatusContrareciboHelper
     {
-        private const string Claves = "E";
+        private const string Claves = "EC";
         public static string ToString(StatusContrarecibo valor) => Claves[(int)valor].ToString();
         public static StatusContrarecibo Parse(string clave) => (StatusContrarecibo)Claves.IndexOf(clave[0]);
     }

@@ -3,7 +3,7 @@
 -- Listas: un id 0, un nombre vacío o '0', los status 'T' (todos) y 'N' (ninguno) y la clave 'U' (indefinido) no filtran;
 -- P_Registros 0 da todas las filas, si no, la página P_Pagina (la primera es la 1).
 -- Claves de status: A activo, C cancelado. Créditos: V en validación, R recibido, E enviado, P pagado,
--- S pagado con saldo a favor, C cancelado. Lógicos: S sí, N no.
+-- S pagado con saldo a favor, C cancelado. Contrarecibos: E enviado, C cancelado. Lógicos: S sí, N no.
 
 -- Tablas que llena el sistema mayor.
 CREATE TABLE Personal (
@@ -175,6 +175,11 @@ CREATE TABLE DranoToSobresDoctos (
     FOREIGN KEY (IdSobre) REFERENCES DranoToSobres (Id)
 );
 
+-- Detalles de cesión con la referencia y el nombre de su cliente.
+CREATE VIEW DranoToCesionesDetalles AS
+SELECT d.*, c.Solicitud AS Referencia, c.Nombre AS NombreCliente
+FROM DranoToCesionesDeta d LEFT JOIN DranoToClientes c ON c.Id = d.IdCliente;
+
 DELIMITER //
 
 -- Falla con el mensaje indicado cuando no se cumple la condición.
@@ -331,6 +336,121 @@ END//
 
 CREATE PROCEDURE DranoToClientes_GuardarEstatusweb(IN P_Id INT UNSIGNED, IN P_IdVenta INT UNSIGNED, IN P_estado INT)
 UPDATE DranoToClientes SET EstadoWeb = P_estado WHERE IdVenta = P_IdVenta//
+
+-- Pagos: lo que queda por pagar de un crédito es su importe menos los pagos vigentes.
+CREATE FUNCTION DranoToSaldo(P_IdDranoTo INT UNSIGNED) RETURNS DECIMAL(14,2) READS SQL DATA
+RETURN (SELECT Pagado FROM DranoTo WHERE Id = P_IdDranoTo)
+    - (SELECT IFNULL(SUM(Importe), 0) FROM DranoToPagos WHERE IdDranoTo = P_IdDranoTo AND CveStatus = 'A')//
+
+CREATE PROCEDURE DranoToPagos_ObtenerSaldo(IN P_IdDranoTo INT UNSIGNED)
+SELECT DranoToSaldo(P_IdDranoTo)//
+
+-- Registra un pago del crédito; el crédito sin saldo por pagar pasa al status indicado.
+CREATE PROCEDURE DranoToRegistrarPago(IN P_IdDranoTo INT UNSIGNED, IN P_CveOrigen CHAR(1), IN P_IdOrigen INT UNSIGNED, IN P_Fecha DATETIME,
+    IN P_Importe DECIMAL(14,2), IN P_CveStatusPagado CHAR(1), IN P_Usuario INT UNSIGNED)
+BEGIN
+    DECLARE v_CveStatus CHAR(1) DEFAULT (SELECT CveStatus FROM DranoTo WHERE Id = P_IdDranoTo);
+    CALL DranoToRequerir(v_CveStatus IS NOT NULL, 'El crédito no existe');
+    INSERT INTO DranoToPagos (IdDranoTo, CveOrigen, IdOrigen, Fecha, Importe, Usuario) VALUES (P_IdDranoTo, P_CveOrigen, P_IdOrigen, P_Fecha, P_Importe, P_Usuario);
+    IF DranoToSaldo(P_IdDranoTo) <= 0 THEN
+        UPDATE DranoToPagos SET CveStatusCredito = v_CveStatus WHERE Id = LAST_INSERT_ID();
+        CALL DranoToRegistrarStatus(P_IdDranoTo, P_CveStatusPagado, NULL, P_Usuario);
+    END IF;
+END//
+
+CREATE PROCEDURE DranoTo_AjustarImporte(IN P_Id INT UNSIGNED, IN P_Importe DECIMAL(14,2), IN P_Usuario INT UNSIGNED)
+BEGIN
+    CALL DranoToRequerir(EXISTS (SELECT 1 FROM DranoTo WHERE Id = P_Id), 'El crédito no existe');
+    UPDATE DranoTo SET Pagado = P_Importe, Usuario = P_Usuario WHERE Id = P_Id;
+END//
+
+-- Cesiones; la fecha de una cesión es su fecha de compra.
+CREATE PROCEDURE DranoToCesiones_ObtenerPorId(IN P_Id INT UNSIGNED)
+SELECT * FROM DranoToCesiones WHERE Id = P_Id//
+
+CREATE PROCEDURE DranoToCesiones_Obtener(IN P_Id INT UNSIGNED, IN P_FechaInicial DATETIME, IN P_FechaFinal DATETIME, IN P_Pagina INT UNSIGNED, IN P_Registros INT UNSIGNED)
+BEGIN
+    DECLARE v_Desde BIGINT UNSIGNED DEFAULT (GREATEST(P_Pagina, 1) - 1) * P_Registros;
+    DECLARE v_Filas BIGINT UNSIGNED DEFAULT IF(P_Registros = 0, ~0, P_Registros);
+    SELECT * FROM DranoToCesiones
+    WHERE (P_Id = 0 OR Id = P_Id) AND FechaCompra BETWEEN DATE(P_FechaInicial) AND DATE(P_FechaFinal)
+    ORDER BY Id LIMIT v_Desde, v_Filas;
+END//
+
+CREATE PROCEDURE DranoToCesiones_Guardar(INOUT P_Id INT UNSIGNED, IN P_FechaCompra DATETIME, IN P_FechaProgramada DATETIME, IN P_FechaPago DATETIME,
+    IN P_Operacion VARCHAR(30), IN P_CveStatus CHAR(1), IN P_Usuario INT UNSIGNED)
+BEGIN
+    IF P_Id = 0 THEN
+        INSERT INTO DranoToCesiones (FechaCompra, FechaProgramada, FechaPago, Operacion, CveStatus, Usuario)
+        VALUES (P_FechaCompra, P_FechaProgramada, P_FechaPago, P_Operacion, P_CveStatus, P_Usuario);
+        SET P_Id = LAST_INSERT_ID();
+    ELSE
+        UPDATE DranoToCesiones SET FechaCompra = P_FechaCompra, FechaProgramada = P_FechaProgramada, FechaPago = P_FechaPago,
+            Operacion = P_Operacion, CveStatus = P_CveStatus, Usuario = P_Usuario
+        WHERE Id = P_Id;
+    END IF;
+END//
+
+-- Cancela la cesión con sus detalles.
+CREATE PROCEDURE DranoToCesiones_Cancelar(IN P_Id INT UNSIGNED, IN P_Usuario INT UNSIGNED)
+BEGIN
+    CALL DranoToRequerir(EXISTS (SELECT 1 FROM DranoToCesiones WHERE Id = P_Id), 'La cesión no existe');
+    UPDATE DranoToCesiones SET CveStatus = 'C', Usuario = P_Usuario WHERE Id = P_Id;
+    UPDATE DranoToCesionesDeta SET CveStatus = 'C', Usuario = P_Usuario WHERE IdCesion = P_Id;
+END//
+
+-- Detalles de cesión. Status: A cargada, I inválida, C cancelada.
+CREATE PROCEDURE DranoToCesionesDeta_ObtenerPorId(IN P_Id INT UNSIGNED)
+SELECT * FROM DranoToCesionesDetalles WHERE Id = P_Id//
+
+CREATE PROCEDURE DranoToCesionesDeta_ObtenerPorCesion(IN P_IdCesion INT UNSIGNED)
+SELECT * FROM DranoToCesionesDetalles WHERE IdCesion = P_IdCesion ORDER BY Id//
+
+CREATE PROCEDURE DranoToCesionesDeta_ObtenerPorOperacion(IN P_IdOperacion VARCHAR(30))
+SELECT * FROM DranoToCesionesDetalles WHERE IdOperacion = P_IdOperacion ORDER BY Id//
+
+CREATE PROCEDURE DranoToCesionesDeta_ObtenerPorFactura(IN P_Factura VARCHAR(30))
+SELECT * FROM DranoToCesionesDetalles WHERE Factura = P_Factura AND CveStatus = 'A' ORDER BY Id DESC LIMIT 1//
+
+-- El detalle cuyo pago vigente está en el crédito de la venta.
+CREATE PROCEDURE DranoToCesionesDeta_ObtenerPorVenta(IN P_IdVenta INT UNSIGNED)
+SELECT d.* FROM DranoToCesionesDetalles d
+    JOIN DranoToPagos p ON p.CveOrigen = 'D' AND p.IdOrigen = d.Id AND p.CveStatus = 'A'
+    JOIN DranoTo t ON t.Id = p.IdDranoTo
+WHERE t.IdVenta = P_IdVenta ORDER BY p.Id DESC LIMIT 1//
+
+CREATE PROCEDURE DranoToCesionesDeta_Guardar(INOUT P_Id INT UNSIGNED, IN P_IdCesion INT UNSIGNED, IN P_IdOperacion VARCHAR(30), IN P_IdSucursal VARCHAR(30),
+    IN P_IdCliente INT UNSIGNED, IN P_CvePromocion VARCHAR(30), IN P_Factura VARCHAR(30), IN P_PctIvaCapital DECIMAL(7,4), IN P_PctIvaIntereses DECIMAL(7,4),
+    IN P_ImpCedido DECIMAL(14,2), IN P_IvaDiferido DECIMAL(14,2), IN P_ImpDescuento DECIMAL(14,2), IN P_ImpPagoTienda DECIMAL(14,2), IN P_ImpReserva DECIMAL(14,2),
+    IN P_ImpPagado DECIMAL(14,2), IN P_ImpIntereses DECIMAL(14,2), IN P_CvePrimerCredito CHAR(1), IN P_CveStatus CHAR(1), IN P_Usuario INT UNSIGNED)
+BEGIN
+    IF P_Id = 0 THEN
+        INSERT INTO DranoToCesionesDeta (IdCesion, IdOperacion, IdSucursal, IdCliente, CvePromocion, Factura, PctIvaCapital, PctIvaIntereses, ImpCedido, IvaDiferido,
+            ImpDescuento, ImpPagoTienda, ImpReserva, ImpPagado, ImpIntereses, CvePrimerCredito, CveStatus, Usuario)
+        VALUES (P_IdCesion, P_IdOperacion, P_IdSucursal, P_IdCliente, P_CvePromocion, P_Factura, P_PctIvaCapital, P_PctIvaIntereses, P_ImpCedido, P_IvaDiferido,
+            P_ImpDescuento, P_ImpPagoTienda, P_ImpReserva, P_ImpPagado, P_ImpIntereses, P_CvePrimerCredito, P_CveStatus, P_Usuario);
+        SET P_Id = LAST_INSERT_ID();
+    ELSE
+        UPDATE DranoToCesionesDeta SET IdCesion = P_IdCesion, IdOperacion = P_IdOperacion, IdSucursal = P_IdSucursal, IdCliente = P_IdCliente,
+            CvePromocion = P_CvePromocion, Factura = P_Factura, PctIvaCapital = P_PctIvaCapital, PctIvaIntereses = P_PctIvaIntereses, ImpCedido = P_ImpCedido,
+            IvaDiferido = P_IvaDiferido, ImpDescuento = P_ImpDescuento, ImpPagoTienda = P_ImpPagoTienda, ImpReserva = P_ImpReserva, ImpPagado = P_ImpPagado,
+            ImpIntereses = P_ImpIntereses, CvePrimerCredito = P_CvePrimerCredito, CveStatus = P_CveStatus, Usuario = P_Usuario
+        WHERE Id = P_Id;
+    END IF;
+END//
+
+CREATE PROCEDURE DranoToCesionesDeta_Cancelar(IN P_Id INT UNSIGNED, IN P_Usuario INT UNSIGNED)
+BEGIN
+    CALL DranoToRequerir(EXISTS (SELECT 1 FROM DranoToCesionesDeta WHERE Id = P_Id), 'El detalle de la cesión no existe');
+    UPDATE DranoToCesionesDeta SET CveStatus = 'C', Usuario = P_Usuario WHERE Id = P_Id;
+END//
+
+-- Paga el crédito con el detalle; el crédito sin saldo por pagar queda pagado.
+CREATE PROCEDURE DranoToCesionesDeta_AplicarPagoCapital(IN P_Id INT UNSIGNED, IN P_IdDranoTo INT UNSIGNED, IN P_FechaPago DATETIME, IN P_Importe DECIMAL(14,2), IN P_Usuario INT UNSIGNED)
+BEGIN
+    CALL DranoToRequerir(EXISTS (SELECT 1 FROM DranoToCesionesDeta WHERE Id = P_Id), 'El detalle de la cesión no existe');
+    CALL DranoToRegistrarPago(P_IdDranoTo, 'D', P_Id, P_FechaPago, P_Importe, 'P', P_Usuario);
+END//
 
 -- Archivo: almacenes.
 CREATE PROCEDURE DranoToAlmacenes_ObtenerPorId(IN P_Id INT UNSIGNED)
