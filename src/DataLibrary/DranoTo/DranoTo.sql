@@ -593,4 +593,68 @@ BEGIN
     DELETE FROM DranoToSobresDoctos WHERE IdSobre = P_IdSobre AND IdDranoTo = P_IdCredito;
 END//
 
+-- Saldos a favor. Un saldo de un crédito tiene por razón social el nombre del cliente del crédito.
+CREATE PROCEDURE DranoToSaldosAFavor_ObtenerPorId(IN P_Id INT UNSIGNED)
+SELECT * FROM DranoToSaldosAFavor WHERE Id = P_Id//
+
+CREATE PROCEDURE DranoToSaldosAFavor_ObtenerPorOrigen(IN P_CveOrigen CHAR(1), IN P_IdOrigen INT UNSIGNED)
+SELECT * FROM DranoToSaldosAFavor WHERE CveOrigen = P_CveOrigen AND IdOrigen = P_IdOrigen ORDER BY Id LIMIT 1//
+
+CREATE PROCEDURE DranoToSaldosAFavor_Obtener(IN P_CveOrigen CHAR(1), IN P_RazonSocial VARCHAR(150), IN P_FechaInicial DATETIME, IN P_FechaFinal DATETIME,
+    IN P_CveStatus CHAR(1), IN P_Pagina INT UNSIGNED, IN P_Registros INT UNSIGNED)
+BEGIN
+    DECLARE v_Desde BIGINT UNSIGNED DEFAULT (GREATEST(P_Pagina, 1) - 1) * P_Registros;
+    DECLARE v_Filas BIGINT UNSIGNED DEFAULT IF(P_Registros = 0, ~0, P_Registros);
+    SELECT * FROM DranoToSaldosAFavor s
+    WHERE CveOrigen = P_CveOrigen AND CveStatus = P_CveStatus AND DATE(Fecha) BETWEEN DATE(P_FechaInicial) AND DATE(P_FechaFinal)
+        AND (IFNULL(P_RazonSocial, '') IN ('', '0') OR EXISTS (SELECT 1 FROM DranoTo t JOIN DranoToClientes c ON c.IdVenta = t.IdVenta
+            WHERE s.CveOrigen = 'C' AND t.Id = s.IdOrigen AND c.Nombre LIKE CONCAT('%', P_RazonSocial, '%')))
+    ORDER BY Id LIMIT v_Desde, v_Filas;
+END//
+
+-- Un saldo nuevo queda disponible con todo su importe.
+CREATE PROCEDURE DranoToSaldosAFavor_Guardar(INOUT P_Id INT UNSIGNED, IN P_CveOrigen CHAR(1), IN P_IdOrigen INT UNSIGNED, IN P_Importe DECIMAL(14,2),
+    IN P_Observaciones VARCHAR(500), IN P_Usuario INT UNSIGNED)
+BEGIN
+    IF P_Id = 0 THEN
+        INSERT INTO DranoToSaldosAFavor (CveOrigen, IdOrigen, Importe, Saldo, Observaciones, CveStatus, Usuario)
+        VALUES (P_CveOrigen, P_IdOrigen, P_Importe, P_Importe, P_Observaciones, 'D', P_Usuario);
+        SET P_Id = LAST_INSERT_ID();
+    ELSE
+        UPDATE DranoToSaldosAFavor SET CveOrigen = P_CveOrigen, IdOrigen = P_IdOrigen, Saldo = Saldo + P_Importe - Importe, Importe = P_Importe,
+            Observaciones = P_Observaciones, Usuario = P_Usuario
+        WHERE Id = P_Id;
+    END IF;
+END//
+
+CREATE PROCEDURE DranoToSaldosAFavor_Cancelar(IN P_IdSaldo INT UNSIGNED, IN P_Observaciones VARCHAR(500), IN P_Usuario INT UNSIGNED)
+BEGIN
+    CALL DranoToRequerir(EXISTS (SELECT 1 FROM DranoToSaldosAFavor WHERE Id = P_IdSaldo), 'El saldo a favor no existe');
+    UPDATE DranoToSaldosAFavor SET CveStatus = 'C', Observaciones = P_Observaciones, Usuario = P_Usuario WHERE Id = P_IdSaldo;
+END//
+
+-- Paga el crédito con el saldo; el crédito sin saldo por pagar queda pagado con saldo a favor.
+CREATE PROCEDURE DranoToSaldosAFavor_Aplicar(IN P_IdSaldo INT UNSIGNED, IN P_IdDranoTo INT UNSIGNED, IN P_Importe DECIMAL(14,2), IN P_Usuario INT UNSIGNED)
+BEGIN
+    CALL DranoToRequerir(EXISTS (SELECT 1 FROM DranoToSaldosAFavor WHERE Id = P_IdSaldo AND CveStatus = 'D' AND Saldo >= P_Importe), 'El saldo a favor no alcanza');
+    UPDATE DranoToSaldosAFavor SET Saldo = Saldo - P_Importe, Usuario = P_Usuario WHERE Id = P_IdSaldo;
+    CALL DranoToRegistrarPago(P_IdDranoTo, 'S', P_IdSaldo, NOW(), P_Importe, 'S', P_Usuario);
+END//
+
+-- Cancela el pago, devuelve su importe al saldo y regresa el crédito que liquidó a su status anterior.
+CREATE PROCEDURE DranoToSaldosAFavor_Desplicar(IN P_IdPago INT UNSIGNED, IN P_Usuario INT UNSIGNED)
+BEGIN
+    DECLARE v_IdDranoTo, v_IdSaldo INT UNSIGNED;
+    DECLARE v_Importe DECIMAL(14,2);
+    DECLARE v_CveStatusCredito CHAR(1);
+    SELECT IdDranoTo, IdOrigen, Importe, CveStatusCredito INTO v_IdDranoTo, v_IdSaldo, v_Importe, v_CveStatusCredito
+    FROM DranoToPagos WHERE Id = P_IdPago AND CveOrigen = 'S' AND CveStatus = 'A';
+    CALL DranoToRequerir(v_IdDranoTo IS NOT NULL, 'El pago no existe');
+    UPDATE DranoToPagos SET CveStatus = 'C', Usuario = P_Usuario WHERE Id = P_IdPago;
+    UPDATE DranoToSaldosAFavor SET Saldo = Saldo + v_Importe, Usuario = P_Usuario WHERE Id = v_IdSaldo;
+    IF v_CveStatusCredito IS NOT NULL THEN
+        CALL DranoToRegistrarStatus(v_IdDranoTo, v_CveStatusCredito, NULL, P_Usuario);
+    END IF;
+END//
+
 DELIMITER ;
