@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using Evlatia.DataLibrary.Data;
 using Evlatia.Entities;
 using Xunit;
