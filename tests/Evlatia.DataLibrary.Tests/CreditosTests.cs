@@ -100,7 +100,7 @@ namespace Evlatia.DataLibrary.Tests
 
             var otro = Bd.Credito();
             var recibidos = BMDranoTo.MarcarCreditosRecibido(new[] { otro, enValidacion, Bd.Credito("C"), 0u }, "Lote");
-            Assert.Equal(otro, Assert.Single(recibidos).Id);
+            Assert.Equal(new[] { otro, enValidacion }, recibidos.Select(c => c.Id));
             Assert.Equal(StatusDranoTo.Recibido, BMDranoTo.ObtenerCredito(otro).Status);
         }
 

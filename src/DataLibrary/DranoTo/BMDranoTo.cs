@@ -642,7 +642,7 @@ namespace Evlatia.DataLibrary
                 {
                     var credito = DADranoTo.Obtener(idCredito, connection);
 
-                    if (credito == null || credito.Status == StatusDranoTo.Cancelado || credito.Status != StatusDranoTo.EnValidacion)
+                    if (credito == null || credito.Status == StatusDranoTo.Cancelado || (credito.Status != StatusDranoTo.EnValidacion && credito.Status != StatusDranoTo.Recibido))
                         continue;
 
                     if (credito.Status == StatusDranoTo.Recibido)
