@@ -125,9 +125,7 @@ namespace Evlatia.DataLibrary.Data
             comando[ "P_CveTipo" ]       = TipoDranoToClienteHelper.ToString( tipo );
             comando[ "P_Usuario" ]       = idUsuario;
 
-            comando.GetUIntWithCommit( Globales.ConnectionString, "P_Id", conexion, transaccion );
-
-            return true;
+            return comando.GetUIntWithCommit( Globales.ConnectionString, "P_Id", conexion, transaccion ) != 0;
         }
 
         public static bool GuardarEstatusWebservice( uint idVenta, int estado, DbConnection conexion = null, DbTransaction transaccion = null )
