@@ -110,7 +110,7 @@ namespace Evlatia.DataLibrary.Data
 
 
         public static bool Guardar( uint idCliente, uint idVenta, uint idComprobante, string solicitud, string nombre,
-                                    Logical cobrarRegargos, Logical cobrarComisiones, TipoDranoToCliente tipo, uint idUsuario,
+                                    Logical cobrarRecargos, Logical cobrarComisiones, TipoDranoToCliente tipo, uint idUsuario,
                                     DbConnection conexion = null, DbTransaction transaccion = null )
         {
             var comando = CommandsHelper.GetCommand( "DranoToClientes.Guardar" );
@@ -120,7 +120,7 @@ namespace Evlatia.DataLibrary.Data
             comando[ "P_IdComprobante" ] = ( idComprobante > 0 ) ? (object)idComprobante : DBNull.Value;
             comando[ "P_Solicitud" ]     = solicitud;
             comando[ "P_Nombre" ]        = nombre;
-            comando[ "P_CveRecargo" ]    = LogicalHelper.ToString( cobrarRegargos );
+            comando[ "P_CveRecargo" ]    = LogicalHelper.ToString( cobrarRecargos );
             comando[ "P_CveComision" ]   = LogicalHelper.ToString( cobrarComisiones );
             comando[ "P_CveTipo" ]       = TipoDranoToClienteHelper.ToString( tipo );
             comando[ "P_Usuario" ]       = idUsuario;

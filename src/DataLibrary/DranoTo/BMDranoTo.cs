@@ -295,10 +295,10 @@ namespace Evlatia.DataLibrary
         /// <summary>
         /// Guarda la cesión.
         /// </summary>
-        /// <param name="Cesion">Cesión a guardar.</param>
+        /// <param name="cesion">Cesión a guardar.</param>
         /// <param name="registro">Referencia del registro a guardar.</param>
         /// <returns>True si la cesión y los detalles se guardaron correctamente; de lo contrario False.</returns>
-        public static bool GuardarDetalleCesion(Cesion Cesion, DetalleCesion registro)
+        public static bool GuardarDetalleCesion(Cesion cesion, DetalleCesion registro)
         {
             var idEmpleado = BMPersonal.ObtenerIdEmpleadoEnSesion();
             var creado = false;
@@ -317,24 +317,24 @@ namespace Evlatia.DataLibrary
                         Privilegios.ValidarPermiso(Privilegios.PERMISO_DRANOTO_MODIFICAR, res.ModificarCesionSinPrivilegios);
                 }
 
-                Cesion.ModificadoPor = idEmpleado;
+                cesion.ModificadoPor = idEmpleado;
 
-                if (!DACesiones.Guardar(Cesion, wrapper.Connection, wrapper.Transaction, false))
+                if (!DACesiones.Guardar(cesion, wrapper.Connection, wrapper.Transaction, false))
                     throw new ZeionException(res.CesionNoGuardada);
 
-                registro.IdCesion = Cesion.Id;
+                registro.IdCesion = cesion.Id;
                 registro.ModificadoPor = idEmpleado;
 
                 creado = DACesiones.GuardarDetalle(registro, wrapper.Connection, wrapper.Transaction);
 
                 if (creado)
                 {
-                    if (Cesion.Detalles == null)
-                        Cesion.Detalles = new DetallesCesion();
+                    if (cesion.Detalles == null)
+                        cesion.Detalles = new DetallesCesion();
                     else
-                        Cesion.Detalles.Clear();
+                        cesion.Detalles.Clear();
 
-                    Cesion.Detalles.Add(registro);
+                    cesion.Detalles.Add(registro);
                 }
 
                 wrapper.Commit();
@@ -603,12 +603,12 @@ namespace Evlatia.DataLibrary
                     if (DADranoTo.CambiarStatus(idVenta, StatusDranoTo.EnValidacion, observaciones, idEmpleado, connection, transaction))
                     {
                         credito.Status = StatusDranoTo.EnValidacion;
-                        var factura = credito.Serie;
+                        var serie = credito.Serie;
                         var folio = credito.Folio;
 
-                        if (DADranoTo.VerificarComprobanteCancelado(factura, folio, connection))
+                        if (DADranoTo.VerificarComprobanteCancelado(serie, folio, connection))
                         {
-                            DADranoTo.CambiarStatus(credito.IdVenta, StatusDranoTo.Cancelado, String.Format(res.CreditoCanceladoPorComprobanteCancelado, factura, folio), idEmpleado, connection, transaction);
+                            DADranoTo.CambiarStatus(credito.IdVenta, StatusDranoTo.Cancelado, String.Format(res.CreditoCanceladoPorComprobanteCancelado, serie, folio), idEmpleado, connection, transaction);
                             credito.Status = StatusDranoTo.Cancelado;
                         }
 
