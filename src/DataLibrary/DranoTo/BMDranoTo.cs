@@ -955,8 +955,7 @@ namespace Evlatia.DataLibrary
                 {
                     foreach (var anaquel in anaqueles)
                     {
-                        var idAlmacen = registro.Id;
-                        anaquel.IdAlmacen = idAlmacen;
+                        anaquel.IdAlmacen = registro.Id;
                         anaquel.ModificadoPor = idEmpleado;
 
                         DAArchivo.Guardar(anaquel, connection, transaction);
@@ -1056,8 +1055,7 @@ namespace Evlatia.DataLibrary
                 {
                     foreach (var caja in cajas)
                     {
-                        var idAnaquel = registro.Id;
-                        caja.IdAnaquel = idAnaquel;
+                        caja.IdAnaquel = registro.Id;
                         caja.ModificadoPor = idEmpleado;
 
                         DAArchivo.Guardar(caja, connection, transaction);
@@ -1157,8 +1155,7 @@ namespace Evlatia.DataLibrary
                 {
                     foreach (var sobre in sobres)
                     {
-                        var idCaja = registro.Id;
-                        sobre.IdCaja = idCaja;
+                        sobre.IdCaja = registro.Id;
                         sobre.ModificadoPor = idEmpleado;
 
                         DAArchivo.Guardar(sobre, connection, transaction);
@@ -1282,11 +1279,7 @@ namespace Evlatia.DataLibrary
                 if (guardado && documentos != null && documentos.Count > 0)
                 {
                     foreach (var documento in documentos)
-                    {
-                        var idSobre = registro.Id;
-
-                        DAArchivo.AgregarDocumento(idSobre, documento.Id, idEmpleado, connection, transaction);
-                    }
+                        DAArchivo.AgregarDocumento(registro.Id, documento.Id, idEmpleado, connection, transaction);
 
                     DAArchivo.ObtenerSobre(registro, connection, true);
                 }
