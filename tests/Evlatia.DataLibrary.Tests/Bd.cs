@@ -18,7 +18,7 @@ namespace Evlatia.DataLibrary.Tests
             Globales.ConnectionString = Environment.GetEnvironmentVariable("DRANOTO_CONNECTION")
                 ?? "Server=localhost;Database=dranoto;User ID=dranoto;Password=dranoto";
             Globales.LimiteAjusteDocumentoDranoToSinPermiso = 1.00M;
-            Sql("INSERT IGNORE INTO Personal (Id, Nombre) VALUES (7, 'Empleada de prueba')");
+            Sql($"INSERT IGNORE INTO Personal (Id, Nombre) VALUES ({IdEmpleado}, 'Empleada de prueba')");
         }
 
         /// <summary>
