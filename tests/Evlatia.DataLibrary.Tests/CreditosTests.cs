@@ -88,7 +88,7 @@ namespace Evlatia.DataLibrary.Tests
         }
 
         [Fact]
-        public void Recibir_SoloCreditosEnValidacion()
+        public void Recibir_SoloCreditosEnValidacionYElLoteDevuelveLosYaRecibidos()
         {
             var enValidacion = Bd.Credito();
             Assert.True(BMDranoTo.MarcarCreditoRecibido(enValidacion, null));
